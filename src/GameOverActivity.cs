@@ -45,7 +45,7 @@ public class GameOverActivity : PopUpActivityBase
     public void HandleRestart()
     {
 		if (currentLevel.GameMode == "Classic"){
-			if (currentLevel.DifficultyLevel == Level.Difficulty.Normal)
+			if (currentLevel.DifficultyLevel == DifficultyLevel.Normal)
                 PikachuTool.SetNormalMode();
 			else PikachuTool.SetHardMode();
 		}else if(currentLevel.GameMode == "Frenzy"){

@@ -1,0 +1,11 @@
+public enum DifficultyLevel
+{
+    Normal,
+    Hard
+}
+
+public enum SwapOrder
+{
+    Random,
+    Sequence
+}
