@@ -117,12 +117,22 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) => Engine.keyDown == key;
     }
 
-    /// <summary>A real HTTP GET in the background; HttpClient honours the http_proxy setting.</summary>
+    /// <summary>
+    /// A real HTTP GET in the background; HttpClient honours the http_proxy setting. While one is
+    /// out, frames keep pace with the clock, so game-time timeouts are real ones.
+    /// </summary>
     public class WWW : IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+        static int _pending;
+        internal static bool Pending => _pending > 0;
         readonly Task<string> _task;
-        public WWW(string url) { _task = client.GetStringAsync(url); }
+        public WWW(string url)
+        {
+            System.Threading.Interlocked.Increment(ref _pending);
+            _task = client.GetStringAsync(url);
+            _task.ContinueWith(t => System.Threading.Interlocked.Decrement(ref _pending));
+        }
         public bool isDone => _task.IsCompleted;
         public string error => _task.IsFaulted ? _task.Exception.InnerException.Message : null;
         public string text => _task.IsCompletedSuccessfully ? _task.Result : "";

@@ -106,6 +106,7 @@ namespace UnityEngine
         /// <summary>Runs one frame of the fixed step.</summary>
         public static void Step()
         {
+            if (WWW.Pending) System.Threading.Thread.Sleep((int)(FrameStep * 1000));
             frame++;
             foreach (var mb in Behaviours().Where(b => !b.started)) { if (Runs(mb) && !mb.started) { mb.started = true; Call(mb, "Start"); } }
             foreach (var mb in Behaviours().Where(b => b.started)) if (Runs(mb)) Call(mb, "Update");
