@@ -436,7 +436,7 @@ public class UnitTable
     public KeyValuePair<Unit, Unit> GetHint()
     {
         var units = this.GetAllUnitAvailable ();
-        units.Sort (UnitTable.CompareEpromToTheEmperorRandomly);
+        units.Shuffle ();
         // scan in all unit
         foreach (Unit u1 in units)
         {

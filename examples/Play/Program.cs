@@ -64,7 +64,7 @@ public static class Program
         return string.Join("\n", units.Select(u =>
         {
             var p = cam.WorldToScreenPoint(u.transform.position);
-            return $"row {u.TableY} col {u.TableX} id {u.UnitID} at {p.x:0} {p.y:0}";
+            return $"row {u.TableY} col {u.TableX} id {u.UnitID} at {p.x:0} {p.y:0}" + (u.BackgoundFocus.activeSelf ? " (marked)" : "");
         }));
     }
 

@@ -38,7 +38,8 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        internal bool activeSelf = true, keep, prefab;
+        internal bool keep, prefab;
+        public bool activeSelf { get; internal set; } = true;
         public string tag = "Untagged";
         public Transform transform { get; }
 
