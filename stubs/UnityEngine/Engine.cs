@@ -28,7 +28,6 @@ namespace UnityEngine
         /// <summary>The text of the last GUILayout.TextArea drawn.</summary>
         public static string GuiText;
         public static bool QuitRequested { get; internal set; }
-        internal static IEnumerable<GameObject> Live => live.Where(g => !g.destroyed).ToList();
         /// <summary>Every live object that is not a prefab.</summary>
         public static IReadOnlyList<GameObject> Objects => live.Where(g => !g.destroyed).ToList();
 
@@ -79,7 +78,7 @@ namespace UnityEngine
             var cam = Camera.main;
             if (cam == null) return;
             Vector3 w = cam.ScreenToWorldPoint(new Vector3(x, y, 0));
-            var hit = Live.Where(g => g.activeInHierarchy)
+            var hit = Objects.Where(g => g.activeInHierarchy)
                 .Select(g => g.GetComponent<Collider>()).Where(c => c != null && c.enabled && Contains(c, w))
                 .OrderBy(c => c.transform.position.z).FirstOrDefault();
             if (hit != null) foreach (var mb in hit.gameObject.components.OfType<MonoBehaviour>().ToList()) Call(mb, "OnMouseDown");
@@ -108,7 +107,7 @@ namespace UnityEngine
         {
             if (WWW.Pending) System.Threading.Thread.Sleep((int)(FrameStep * 1000));
             frame++;
-            foreach (var mb in Behaviours().Where(b => !b.started)) { if (Runs(mb) && !mb.started) { mb.started = true; Call(mb, "Start"); } }
+            foreach (var mb in Behaviours().Where(b => !b.started)) if (Runs(mb)) { mb.started = true; Call(mb, "Start"); }
             foreach (var mb in Behaviours().Where(b => b.started)) if (Runs(mb)) Call(mb, "Update");
             foreach (var inv in invokes.Where(i => i.time <= Time.time).ToList())
             {
@@ -146,7 +145,7 @@ namespace UnityEngine
 
         static bool Runs(MonoBehaviour mb) => !mb.destroyed && mb.enabled && mb.awoken && mb.gameObject.activeInHierarchy;
 
-        static List<MonoBehaviour> Behaviours() => Live.SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
+        static List<MonoBehaviour> Behaviours() => Objects.SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
 
         internal static void Register(GameObject g) => live.Add(g);
 
