@@ -83,6 +83,8 @@ public static class Program
             if (text != null && !string.IsNullOrEmpty(text.text)) lines.Add("text " + g.name + ": " + text.text);
             var sprite = g.GetComponent<UISprite>();
             if (sprite != null) lines.Add("bar " + g.name + ": " + sprite.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
+            var image = g.GetComponent<SpriteRenderer>()?.sprite ?? g.GetComponent<UI2DSprite>()?.sprite2D;
+            if (image != null && g.GetComponent<Unit>() == null && g.transform.parent?.GetComponent<Unit>() == null) lines.Add("sprite " + g.name + ": " + image.name);
         }
         lines.Add("buttons: " + string.Join(" ", live.Select(g => g.GetComponent<Button>()).Where(b => b != null && b.Clickable).Select(b => b.name)));
         return string.Join("\n", lines);
