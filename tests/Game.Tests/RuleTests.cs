@@ -1,0 +1,78 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static Game;
+
+/// <summary>The rules the jobs rest on, through the game's own UnitTable on a started Play scene.</summary>
+public class RuleTests
+{
+    /// <summary>A table from rows of '.' (empty), 'a' (tile 0) and any other letter (a tile of its own id).</summary>
+    static UnitTable Table(int round, params string[] rows)
+    {
+        var play = Find<PlayActivity>() ?? ToClassic();
+        var level = new Level { NumRow = rows.Length, NumCol = rows[0].Length, LevelRound = round, ShuffleRemain = 1 };
+        int id = 1;
+        for (int y = 0; y < rows.Length; y++)
+            for (int x = 0; x < rows[y].Length; x++)
+                if (rows[y][x] != '.')
+                    level.UnitReferences.Add(new UnitReference(rows[y][x] == 'a' ? 0 : id++) { TableX = x, TableY = y });
+        level.RemainUnitCount = level.UnitReferences.Count;
+        var table = new UnitTable();
+        table.Create(level, play.SpriteCollection, new GameObject("Board"));
+        return table;
+    }
+
+    /// <summary>Touches the two 'a' tiles; the path's point count, or 0 when refused.</summary>
+    static int Connect(params string[] rows)
+    {
+        var table = Table(1, rows);
+        var pair = table.GetAllUnitAvailable().Where(u => u.UnitID == 0).ToList();
+        int connected = 0;
+        table.ConnectUnit += (from, to) => connected++;
+        table.HandleUnitTouch(pair[0]);
+        table.HandleUnitTouch(pair[1]);
+        return connected == 1 ? table.Path.Count : 0;
+    }
+
+    [Fact]
+    public void PathsJoinPairsWithAtMostThreeSegmentsAroundTheBorderToo()
+    {
+        Assert.Equal(2, Connect("a.a"));
+        Assert.Equal(3, Connect("a.", "xa"));
+        Assert.Equal(4, Connect("a.x", "x.x", "x.a"));
+        Assert.Equal(4, Connect("axa"));
+        Assert.Equal(0, Connect("xxxxx", "xaxax", "xxxxx"));
+        string[] threeTurns = { "xxxxx", "xa.xx", "xx..x", "xxxax", "xxxxx" };
+        Assert.Equal(0, Connect(threeTurns));
+        Assert.Null(Table(1, threeTurns).GetHint().Key);
+    }
+
+    [Fact]
+    public void GravityMovesTilesTheRoundsWayAndLosesNone()
+    {
+        var expected = new Dictionary<int, string>
+        {
+            [1] = "0,1 1,1 1,2", [2] = "1,1 2,1 2,2", [3] = "0,1 0,2 1,1",
+            [4] = "0,0 1,0 1,1", [5] = "0,3 1,2 1,3", [6] = "0,0 1,0 1,3",
+        };
+        foreach (var round in expected)
+        {
+            var table = Table(round.Key, ".x..", ".xx.", "....");
+            table.CompleteConnect(true);
+            var cells = table.GetAllUnitAvailable().Select(u => u.TableY + "," + u.TableX).OrderBy(c => c);
+            Assert.Equal(round.Value, string.Join(" ", cells));
+        }
+    }
+
+    [Fact]
+    public void ShuffleKeepsTheSameTilesAndTheirSprites()
+    {
+        var table = Table(1, "aa.", "xyz");
+        var ids = table.GetAllUnitAvailable().Select(u => u.UnitID).OrderBy(i => i).ToList();
+        table.Shuffle(out var list, out _, out _);
+        Assert.Equal(ids, list.Select(u => u.UnitID).OrderBy(i => i));
+        var sprites = Find<PlayActivity>().SpriteCollection.SpriteList;
+        Assert.All(list, u => Assert.Same(sprites[u.UnitID], u.GetComponent<SpriteRenderer>().sprite));
+    }
+}
