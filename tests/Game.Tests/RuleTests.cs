@@ -75,4 +75,84 @@ public class RuleTests
         var sprites = Find<PlayActivity>().SpriteCollection.SpriteList;
         Assert.All(list, u => Assert.Same(sprites[u.UnitID], u.GetComponent<SpriteRenderer>().sprite));
     }
+
+    static string Board(Level l) =>
+        string.Join(" ", l.UnitReferences.Select(u => u.UnitID + "@" + u.TableY + "," + u.TableX));
+
+    [Fact]
+    public void SavedLevelReadsBackWholeButALostOneIsNotSaved()
+    {
+        Start();
+        var level = Level.CreateLevel(new LevelLoadDescriptor { NumRow = 2, NumCol = 4, UniqueUnitCount = 3, Round = 5, Score = 70, Hint = 4, Shuffle = 2, DifficultyLevel = DifficultyLevel.Hard });
+        level.HintUsed = 5;
+        level.ShuffleUsed = 4;
+        string Of(Level l) => string.Join(";", l.Score, l.HintRemain, l.HintUsed, l.ShuffleRemain, l.ShuffleUsed, l.LevelRound, l.DifficultyLevel, l.RemainUnitCount, l.TimeRemain, l.NumRow, l.NumCol, Board(l));
+        level.Save();
+        var read = Level.LoadSaved();
+        Assert.Equal(Of(level), Of(read));
+        read.Lost = true;
+        read.Score = 1;
+        read.Save();
+        Assert.Equal(70, Level.LoadSaved().Score);
+    }
+
+    [Fact]
+    public void FrenzyTemplatePlacesPairsOnItsOnes()
+    {
+        var level = Level.CreateFrenzyLevel(new LevelLoadDescriptor { Matrix = "0110|1001|0110", Round = 1 });
+        Assert.Equal((3, 4, 6), (level.NumRow, level.NumCol, level.RemainUnitCount));
+        Assert.Equal("0,1 0,2 1,0 1,3 2,1 2,2", string.Join(" ", level.UnitReferences.Select(u => u.TableY + "," + u.TableX)));
+        Assert.All(level.UnitReferences.GroupBy(u => u.UnitID), g => Assert.Equal(0, g.Count() % 2));
+    }
+
+    [Fact]
+    public void FrenzyComboStartsOverAfterAThreeSecondGapAndStopsAtTwelve()
+    {
+        ToMenu();
+        Do("click PlayButton"); Do("wait 1"); Do("click FrenzyButton"); Do("wait 4");
+        var play = Find<PlayFrenzyActivity>();
+        var level = Variables.CurrentLevel;
+        int Gained()
+        {
+            int score = level.Score;
+            var pair = play.UnitTable.GetHint();
+            Tap(pair.Key); Tap(pair.Value); Do("wait 1");
+            return level.Score - score;
+        }
+        Gained(); Gained();
+        Do("wait 2.5");
+        Assert.Equal(5, Gained());
+        level.ComboLevel = 12;
+        Assert.Equal(27, Gained());
+        Assert.Equal(12, level.ComboLevel);
+    }
+
+    [Fact]
+    public void GameOverKeepsAHigherHighScoreAndEachModeHasItsOwn()
+    {
+        ToMenu();
+        PlayerPrefs.SetInt("frhs", 1000);
+        Do("click PlayButton"); Do("wait 1"); Do("click FrenzyButton"); Do("wait 4");
+        Do("wait 200");
+        Assert.Contains("GameOverActivity", Do("screen"));
+        Assert.Equal("1000", Label("HighScore"));
+        Assert.Equal(1000, PikachuTool.GetHighScore(DifficultyLevel.Normal, "Frenzy"));
+        Assert.Equal(0, PikachuTool.GetHighScore(DifficultyLevel.Normal, "Classic"));
+    }
+
+    [Fact]
+    public void GeoIPTakesUnknownAsAnotherCountryAndAnEmptyReplyAsNoAnswer()
+    {
+        Country = "UNKNOWN";
+        Start(firstRun: true);
+        Do("wait 9");
+        Assert.Equal("Menu", Application.loadedLevelName);
+        Assert.False(Pi.G.Preference.GetBool("ShowRealContent", true));
+        Country = "";
+        Start(firstRun: true);
+        Do("wait 12");
+        Assert.Equal("Start", Application.loadedLevelName);
+        Assert.Contains("label LabelError", Do("screen"));
+        Country = "US";
+    }
 }
