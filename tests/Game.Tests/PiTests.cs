@@ -8,15 +8,12 @@ public class PiTests
     [Fact]
     public void ConsoleRunsCommandsRefusesUnknownOnesAndKeepsTheFirstOfTwoNames()
     {
-        int first = 0;
-        G.RegisterConsoleCommand("test.count", () => first++);
-        G.RegisterConsoleCommand("test.count", r => { r.Output = "second"; r.IsDone = true; });
-        var result = G.ExecForResult("test.count 120");
-        Assert.True(result.IsDone);
-        Assert.Null(result.Output);
-        Assert.Equal(1, first);
-        G.RegisterConsoleCommand("test.echo", r => { r.Output = "echo"; r.IsDone = true; });
-        Assert.Equal("echo", G.ExecForResult(" test.echo ").Output);
+        G.RegisterConsoleCommand("test.echo", r => { r.Output = "first"; r.IsDone = true; });
+        int second = 0, count = 0;
+        G.RegisterConsoleCommand("test.echo", () => second++);
+        Assert.Equal(("first", 0), (G.ExecForResult(" test.echo 120").Output, second));
+        G.RegisterConsoleCommand("test.count", () => count++);
+        Assert.Equal((true, 1), (G.ExecForResult("test.count").IsDone, count));
         var unknown = G.ExecForResult("test.none");
         Assert.Equal((true, -1, true), (unknown.Error, unknown.Code, unknown.IsDone));
     }

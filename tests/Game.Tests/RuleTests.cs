@@ -41,7 +41,8 @@ public class RuleTests
         Assert.Equal(2, Connect("a.a"));
         Assert.Equal(3, Connect("a.", "xa"));
         Assert.Equal(4, Connect("a.x", "x.x", "x.a"));
-        Assert.Equal(4, Connect("axa"));
+        Assert.Equal(4, Connect("xxx", "axa"));
+        Assert.Equal(4, Connect("xa", "xx", "xa"));
         Assert.Equal(0, Connect("xxxxx", "xaxax", "xxxxx"));
         string[] threeTurns = { "xxxxx", "xa.xx", "xx..x", "xxxax", "xxxxx" };
         Assert.Equal(0, Connect(threeTurns));
@@ -55,6 +56,7 @@ public class RuleTests
         {
             [1] = "0,1 1,1 1,2", [2] = "1,1 2,1 2,2", [3] = "0,1 0,2 1,1",
             [4] = "0,0 1,0 1,1", [5] = "0,3 1,2 1,3", [6] = "0,0 1,0 1,3",
+            [7] = "0,1 2,1 2,2", [18] = "0,0 1,2 1,3", [21] = "0,1 1,1 2,2", [22] = "0,1 1,1 1,2",
         };
         foreach (var round in expected)
         {
