@@ -113,6 +113,13 @@ public static class Game
         Do("tap " + p.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + p.y.ToString(System.Globalization.CultureInfo.InvariantCulture));
     }
 
+    /// <summary>Taps the pair the hint finds, then waits a second.</summary>
+    public static void PlayPair(PlayActivity play)
+    {
+        var pair = play.UnitTable.GetHint();
+        Tap(pair.Key); Tap(pair.Value); Do("wait 1");
+    }
+
     public static string Label(string name) => Engine.Objects.First(g => g.name == name).GetComponent<UILabel>().text;
 
     public static bool Active(string name) => Engine.Objects.Any(g => g.name == name && g.activeInHierarchy);

@@ -7,12 +7,6 @@ using static Game;
 /// <summary>One short test a job of shared/JOBS.md, run through the start's scenes and commands.</summary>
 public class JobTests
 {
-    static void PlayPair(PlayActivity play)
-    {
-        var pair = play.UnitTable.GetHint();
-        Tap(pair.Key); Tap(pair.Value); Do("wait 1");
-    }
-
     static void ClearBoard(PlayActivity play)
     {
         var level = Variables.CurrentLevel;

@@ -117,8 +117,7 @@ public class RuleTests
         int Gained()
         {
             int score = level.Score;
-            var pair = play.UnitTable.GetHint();
-            Tap(pair.Key); Tap(pair.Value); Do("wait 1");
+            PlayPair(play);
             return level.Score - score;
         }
         Gained(); Gained();
