@@ -78,9 +78,6 @@ public class RuleTests
         Assert.All(list, u => Assert.Same(sprites[u.UnitID], u.GetComponent<SpriteRenderer>().sprite));
     }
 
-    static string Board(Level l) =>
-        string.Join(" ", l.UnitReferences.Select(u => u.UnitID + "@" + u.TableY + "," + u.TableX));
-
     [Fact]
     public void SavedLevelReadsBackWholeButALostOneIsNotSaved()
     {
@@ -88,7 +85,8 @@ public class RuleTests
         var level = Level.CreateLevel(new LevelLoadDescriptor { NumRow = 2, NumCol = 4, UniqueUnitCount = 3, Round = 5, Score = 70, Hint = 4, Shuffle = 2, DifficultyLevel = DifficultyLevel.Hard });
         level.HintUsed = 5;
         level.ShuffleUsed = 4;
-        string Of(Level l) => string.Join(";", l.Score, l.HintRemain, l.HintUsed, l.ShuffleRemain, l.ShuffleUsed, l.LevelRound, l.DifficultyLevel, l.RemainUnitCount, l.TimeRemain, l.NumRow, l.NumCol, Board(l));
+        string Of(Level l) => string.Join(";", l.Score, l.HintRemain, l.HintUsed, l.ShuffleRemain, l.ShuffleUsed, l.LevelRound, l.DifficultyLevel, l.RemainUnitCount, l.TimeRemain, l.NumRow, l.NumCol,
+            string.Join(" ", l.UnitReferences.Select(u => u.UnitID + "@" + u.TableY + "," + u.TableX)));
         level.Save();
         var read = Level.LoadSaved();
         Assert.Equal(Of(level), Of(read));
