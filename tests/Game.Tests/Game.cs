@@ -90,6 +90,14 @@ public static class Game
         return Find<PlayActivity>();
     }
 
+    /// <summary>From the menu into a Frenzy game, ready for taps.</summary>
+    public static PlayFrenzyActivity ToFrenzy()
+    {
+        ToMenu();
+        Do("click PlayButton"); Do("wait 1"); Do("click FrenzyButton"); Do("wait 4");
+        return Find<PlayFrenzyActivity>();
+    }
+
     public static string Do(string command) => Program.Run(command.Split(' '));
 
     /// <summary>What was printed since the last call.</summary>

@@ -249,9 +249,7 @@ public class JobTests
     [Fact]
     public void FrenzyCombosScoreMoreAndTheNextLevelStartsByItself()
     {
-        ToMenu();
-        Do("click PlayButton"); Do("wait 1"); Do("click FrenzyButton"); Do("wait 4");
-        var play = Find<PlayFrenzyActivity>();
+        var play = ToFrenzy();
         var level = Variables.CurrentLevel;
         var gained = new List<int>();
         for (int i = 0; i < 4; i++)

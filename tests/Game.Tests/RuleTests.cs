@@ -108,9 +108,7 @@ public class RuleTests
     [Fact]
     public void FrenzyComboStartsOverAfterAThreeSecondGapAndStopsAtTwelve()
     {
-        ToMenu();
-        Do("click PlayButton"); Do("wait 1"); Do("click FrenzyButton"); Do("wait 4");
-        var play = Find<PlayFrenzyActivity>();
+        var play = ToFrenzy();
         var level = Variables.CurrentLevel;
         int Gained()
         {
@@ -129,9 +127,8 @@ public class RuleTests
     [Fact]
     public void GameOverKeepsAHigherHighScoreAndEachModeHasItsOwn()
     {
-        ToMenu();
+        ToFrenzy();
         PlayerPrefs.SetInt("frhs", 1000);
-        Do("click PlayButton"); Do("wait 1"); Do("click FrenzyButton"); Do("wait 4");
         Do("wait 200");
         Assert.Contains("GameOverActivity", Do("screen"));
         Assert.Equal("1000", Label("HighScore"));
