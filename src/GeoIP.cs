@@ -22,6 +22,7 @@ public class GeoIP
     private string _country;
 
     private List<WWW> _wwws = new List<WWW>();
+    private Coroutine _check;
 
     public string Country { get { return _country; } }
 
@@ -31,7 +32,8 @@ public class GeoIP
     public void BeginRequest()
     {
         Cancel();
-        Pi.G.App.StartCoroutine(StartCheck());
+        if (_check != null) Pi.G.App.StopCoroutine(_check);
+        _check = Pi.G.App.StartCoroutine(StartCheck());
     }
 
 
@@ -66,6 +68,7 @@ public class GeoIP
                 {
                     if (!string.IsNullOrEmpty(_wwws[i].error))
                     {
+                        _wwws[i].Dispose();
                         _wwws.RemoveAt(i);
                         break;
                     }
@@ -81,6 +84,7 @@ public class GeoIP
                     }
                     else
                     {
+                        _wwws[i].Dispose();
                         _wwws.RemoveAt(i);
                         break;   
                     }
@@ -107,7 +111,9 @@ public class GeoIP
     {
         if (string.IsNullOrEmpty(text)) return string.Empty;
 
-        byte[] data = Convert.FromBase64String(text);
+        byte[] data;
+        try { data = Convert.FromBase64String(text); }
+        catch (FormatException) { return string.Empty; }
         var ue = new ASCIIEncoding();
         byte[] key = ue.GetBytes(Pass);
 

@@ -241,6 +241,7 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, routine, methodName);
         }
         public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, methodName);
+        public void StopCoroutine(Coroutine routine) => routine.done = true;
         public void StopAllCoroutines() => Engine.StopCoroutines(this, null);
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
         public void SendMessage(string methodName, object value) => gameObject.SendMessage(methodName, value);

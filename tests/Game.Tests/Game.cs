@@ -17,6 +17,8 @@ public static class Game
     public const int GeoPort = 18765;
     /// <summary>The country the GeoIP responder answers with; null closes the connection unanswered.</summary>
     public static string Country;
+    /// <summary>A reply body sent as is instead of the country's, when set.</summary>
+    public static string Body;
     static readonly StringWriter output = new StringWriter();
 
     static Game()
@@ -33,7 +35,7 @@ public static class Game
                     var reader = new StreamReader(stream, Encoding.ASCII);
                     while (!string.IsNullOrEmpty(reader.ReadLine())) { }
                     if (Country == null) continue;
-                    string body = GeoIPServer.Reply(Country, new GeoIP().Pass);
+                    string body = Body ?? GeoIPServer.Reply(Country, new GeoIP().Pass);
                     var bytes = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n" + body);
                     stream.Write(bytes, 0, bytes.Length);
                 }

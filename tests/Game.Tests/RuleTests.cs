@@ -137,7 +137,7 @@ public class RuleTests
     }
 
     [Fact]
-    public void GeoIPTakesUnknownAsAnotherCountryAndAnEmptyReplyAsNoAnswer()
+    public void GeoIPTakesUnknownAsAnotherCountryAndAnEmptyOrUnreadableReplyAsNoAnswer()
     {
         Country = "UNKNOWN";
         Start(firstRun: true);
@@ -149,6 +149,11 @@ public class RuleTests
         Do("wait 12");
         Assert.Equal("Start", Application.loadedLevelName);
         Assert.Contains("label LabelError", Do("screen"));
+        Body = "<html>Service Unavailable</html>";
+        Start(firstRun: true);
+        Do("wait 2");
+        Assert.Contains("label LabelError", Do("screen"));
+        Body = null;
         Country = "US";
     }
 }
