@@ -14,7 +14,7 @@ namespace Pi.Serialization {
     }
 
     internal class SerializerContainer {
-        private Dictionary<string, ISerializer> _serializers;
+        private Dictionary<string, ISerializer> _serializers = new Dictionary<string, ISerializer>();
 
         public SerializerContainer() { }
 
