@@ -112,7 +112,8 @@ public class AdmobPikachu : MonoBehaviour
             }
             yield return null;
         }
-        if (!success)
+        // After a load failure, the failure handler's timed retry makes the next request.
+        if (!success && !_interstitialFailedToLoad)
         {
             RequestInterstitial(false);
         }
@@ -293,7 +294,7 @@ public class AdmobPikachu : MonoBehaviour
         else
         {
             print("Interstitial is not ready yet.");
-            InterAdShowing = true;
+            InterAdShowing = false;
             return false;
         }
     }

@@ -277,7 +277,7 @@ public class PlayActivity : Pi.PiActivity
 	protected IEnumerator DrawConnectedLines(List<Vector3> path, System.Action callback)
 	{
 		float limitX = UnitTable.UnitSize.x * UnitTable.NumCol / 2 + 0.11f * UnitTable.UnitSize.x;
-		float limitY = UnitTable.UnitSize.y * UnitTable.NumRow / 2 + 0.11f * UnitTable.UnitSize.x;
+		float limitY = UnitTable.UnitSize.y * UnitTable.NumRow / 2 + 0.11f * UnitTable.UnitSize.y;
 		
 		//Trim path outside of play space
 		for(int i = 0; i < path.Count; i++)

@@ -15,7 +15,8 @@ public class PlayFrenzyActivity : PlayActivity {
     public bool EnableLevelAnalytics = false;
     
     /// <summary>
-    /// Holds the points from the latest match. GainScoreTween reads it when its label is created.
+    /// Holds the points from the latest match. GainScoreTween reads it when its label is created;
+    /// UnitMagnetTransition keeps its own match's points and puts them back just before that.
     /// </summary>
     private int _scoreGained;
     private Coroutine _currentComboTween;
@@ -747,6 +748,7 @@ public class PlayFrenzyActivity : PlayActivity {
     /// midpoint, then plays the explosion there.
     /// </summary>
     IEnumerator UnitMagnetTransition(Vector3[] path, Unit u1, Unit u2) {
+        int scoreGained = _scoreGained;
         u1.BeginDisappear(0.25f);
         u2.BeginDisappear(0.25f);
         u1.GetComponent<Renderer>().enabled = false;
@@ -819,6 +821,7 @@ public class PlayFrenzyActivity : PlayActivity {
         }
         // Both sprites meet at the midpoint, so sprite1's position is where the effect plays.
         BombAnim.transform.position = sprite1.transform.position;
+        _scoreGained = scoreGained;
         StartCoroutine(GainScoreTween(BombAnim.transform.position));
         // Reads the combo level now, so a match made during the flight changes whether this one
         // vibrates.
