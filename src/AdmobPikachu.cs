@@ -94,12 +94,12 @@ public class AdmobPikachu : MonoBehaviour
         HideBanner();
     }
 
-    IEnumerator FirstAdServing(Pi.PiProgress loadingProgress, float timout)
+    IEnumerator FirstAdServing(Pi.PiProgress loadingProgress, float timeout)
     {
         RequestInterstitial(true);
         float start = Time.unscaledTime;
         bool success = false;
-        while (Time.unscaledTime - start < timout)
+        while (Time.unscaledTime - start < timeout)
         {
             if (_interstitialFailedToLoad)
             {

@@ -15,9 +15,9 @@ public class BackgroundSwap : MonoBehaviour {
         _renderer = GetComponent<SpriteRenderer>();
         if (AutoFit) {
             Vector3 size = _renderer.sprite.bounds.size;
-            float newWidth = 2.0f * Camera.main.orthographicSize / size.y;
-            float newHeight = 2.0f * Camera.main.orthographicSize * Camera.main.aspect / size.x;
-            transform.localScale = new Vector3(newHeight, newWidth, 1);
+            float scaleY = 2.0f * Camera.main.orthographicSize / size.y;
+            float scaleX = 2.0f * Camera.main.orthographicSize * Camera.main.aspect / size.x;
+            transform.localScale = new Vector3(scaleX, scaleY, 1);
         }
     }
 
@@ -41,14 +41,14 @@ public class BackgroundSwap : MonoBehaviour {
 
     private IEnumerator Fading(float duration, GameObject cloned) {
 
-        SpriteRenderer slaveRenderer = cloned.GetComponent<SpriteRenderer>();
+        SpriteRenderer clonedRenderer = cloned.GetComponent<SpriteRenderer>();
         float elapsed = 0;
         while (elapsed < duration) {
             elapsed += Time.deltaTime;
             float t = elapsed / duration;
 
             _renderer.color = new Color(1, 1, 1, t);
-            slaveRenderer.color = new Color(1, 1, 1, 1.0f - t);
+            clonedRenderer.color = new Color(1, 1, 1, 1.0f - t);
 
             yield return null;
         }

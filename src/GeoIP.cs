@@ -74,7 +74,7 @@ public class GeoIP
                     }
 
                     string text = _wwws[i].text;
-                    string country = ReadCounty(text);
+                    string country = ReadCountry(text);
 
                     if (country.Length == 2 || country == "UNKNOWN")
                     {
@@ -107,7 +107,7 @@ public class GeoIP
         _wwws.Clear();
     }
 
-    string ReadCounty(string text)
+    string ReadCountry(string text)
     {
         if (string.IsNullOrEmpty(text)) return string.Empty;
 

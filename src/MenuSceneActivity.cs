@@ -70,13 +70,13 @@ public class MenuSceneActivity : Pi.PiActivity
             sceneName = "Play_fake";
         }
 
-        AsyncOperation loadPlaySceneAsyn = Application.LoadLevelAsync(sceneName);
-        loadPlaySceneAsyn.allowSceneActivation = false;
+        AsyncOperation loadPlaySceneAsync = Application.LoadLevelAsync(sceneName);
+        loadPlaySceneAsync.allowSceneActivation = false;
 
         PiProgress progress = new PiProgress(this);
         progress.OnDone += () =>
                                {
-                                   loadPlaySceneAsyn.allowSceneActivation = true;
+                                   loadPlaySceneAsync.allowSceneActivation = true;
                                };
         progress.Start();
         G.RaiseEvent("PlaySceneLoading", this, progress);

@@ -330,7 +330,7 @@ public class PlayActivity : Pi.PiActivity
 
 		if(gameDone)
 		{
-			MessageDisplay.Instance.ShowMessage(Translate.MoMove, 0.3f, 0.8f, 0.5f);
+			MessageDisplay.Instance.ShowMessage(Translate.NoMove, 0.3f, 0.8f, 0.5f);
 			float delay = 0.75f;
 			if(_level.GameMode == "Frenzy")
 				delay = 1f;

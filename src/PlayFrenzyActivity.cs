@@ -694,7 +694,7 @@ public class PlayFrenzyActivity : PlayActivity {
         int idx;
         // Any remainder of Length / 3 falls into the hard band. For example, 31 templates give
         // bands 0 to 9, 10 to 19 and 20 to 30.
-        int difficultyLevel = _levels.Length/3; // easy / medium / hard 각각
+        int bandSize = _levels.Length/3; // easy / medium / hard 각각
         // Rounds 1 to 5 use easy, 6 to 10 medium and 11 to 15 hard. Round 16 wraps back to easy.
         int levelRound = (_level.LevelRound - 1) % 15;
 
@@ -702,11 +702,11 @@ public class PlayFrenzyActivity : PlayActivity {
         // two templates or this loop never ends.
         do {
             if (levelRound < 5) {
-                idx = Random.Range(0, difficultyLevel);
+                idx = Random.Range(0, bandSize);
             } else if (levelRound < 10) {
-                idx = Random.Range(difficultyLevel, 2 * difficultyLevel);
+                idx = Random.Range(bandSize, 2 * bandSize);
             } else {
-                idx = Random.Range(2 * difficultyLevel, _levels.Length);
+                idx = Random.Range(2 * bandSize, _levels.Length);
             }
         } while (idx == _level.TemplateId);
         

@@ -428,7 +428,7 @@ public class UnitTable
         Pi.G.RaiseEvent ("SamplesCreated", this, this.Samples);
     }
 
-    private static int CompareEpromToTheEmperorRandomly(Unit x, Unit y)
+    private static int CompareRandomly(Unit x, Unit y)
     {
         return Random.value < 0.5f ? -1 : 1;
     }
@@ -460,41 +460,41 @@ public class UnitTable
 
         int newX = 0;
         int newY = 0;
-        var firstLoop = true;
-        var isStandardMove = false;
+        var anyMoved = true;
+        var unitMoved = false;
 
         // key: unit, value: destination position
-        var pingPong = new Dictionary<Unit, Vector3> ();
+        var destinations = new Dictionary<Unit, Vector3> ();
 
-        while (firstLoop)
+        while (anyMoved)
         {
-            firstLoop = false;
+            anyMoved = false;
             foreach (Unit u in units)
             {
                 do {
                     this._linkedTileSet.GetNext(u.TableX, u.TableY, ref newX, ref newY);
                     if (this.Units[newY, newX] == null)
                     {
-                        firstLoop = true;
-                        isStandardMove = true;
+                        anyMoved = true;
+                        unitMoved = true;
                         this.Units[u.TableY, u.TableX] = null;
                         u.TableX = newX;
                         u.TableY = newY;
                         this.Units[newY, newX] = u;
-                        pingPong[u] = this.TableCoordToLocalPos (u.TableX, u.TableY);
+                        destinations[u] = this.TableCoordToLocalPos (u.TableX, u.TableY);
                     }
                     else
                     {
-                        isStandardMove = false;
+                        unitMoved = false;
                     }
 
-                } while(isStandardMove);
+                } while(unitMoved);
             }
         }
 
-        if (pingPong.Count > 0)
+        if (destinations.Count > 0)
         {
-            foreach (var item in pingPong)
+            foreach (var item in destinations)
             {
                 item.Key.StartTransit (item.Value);
             }
