@@ -170,7 +170,7 @@ public class Level {
         level.DifficultyLevel = descriptor.DifficultyLevel;
         level.RemainUnitCount = complimentaryCount;
         level.UniqueUnitCount = descriptor.UniqueUnitCount;
-        level.TimeLimit = level.TimeRemain = numRow * numCol * 360f / 128f - level.LevelRound;
+        level.TimeLimit = level.TimeRemain = numRow * numCol * Variables.DefaultTimeLimit / 128f - level.LevelRound;
 
         return level;
     }

@@ -44,15 +44,15 @@ public class PikachuTool
         if (rowNum > 9)
             rowNum = 9;
 
-        int uniqueUnitCount = Mathf.RoundToInt (32f * (0.74f * rowNum * targetColNum / 128f + 0.26f));
+        int uniqueUnitCount = Mathf.RoundToInt (Variables.DefaultUniqueCount * (0.74f * rowNum * targetColNum / 128f + 0.26f));
         new LevelLoadDescriptor ()
         {
             Round = 1,
             NumCol = targetColNum,
             NumRow = rowNum,
             UniqueUnitCount = uniqueUnitCount,
-            Shuffle = 6,
-            Hint = 9,
+            Shuffle = Variables.InitShuffleCount,
+            Hint = Variables.InitHintCount,
             DifficultyLevel = mode
         }.Send ();
     }

@@ -198,7 +198,7 @@ public class PlayActivity : Pi.PiActivity
 
 	protected virtual void HandleUnitConnected(Unit u1, Unit u2)
 	{
-		_level.Score += 10;
+		_level.Score += Variables.ScorePerConnect;
 		G.SetVar("CurrentScore", _level.Score.ToString("D6"));
 
 		UnitTable.RemoveAndShrinkUnit(u1, 0.4f);
@@ -317,7 +317,7 @@ public class PlayActivity : Pi.PiActivity
 				}
 			}
 		}
-		yield return new WaitForSeconds(0.4f);
+		yield return new WaitForSeconds(Variables.DelayOnConnect);
 		Destroy(LineContainer);
 		
 		callback();

@@ -595,7 +595,7 @@ public class PlayFrenzyActivity : PlayActivity {
 
     protected override void HandleUnitConnected(Unit u1, Unit u2) {
         // determine combo level
-        if (_level.ComboElapsed > 3f) {
+        if (_level.ComboElapsed > Variables.ComboTime) {
             _level.ComboLevel = 1;
         } else if (_level.ComboLevel < 12) {
             _level.ComboLevel += 1;
@@ -771,7 +771,7 @@ public class PlayFrenzyActivity : PlayActivity {
         r2.sortingOrder = 10;
         
         float elapsed = 0f;
-        float duration = 0.5f;
+        float duration = Variables.MagnetTransitionTime;
         float pathLength = 0f;
         for (int i = 1; i < path.Length; ++i) {
             pathLength += Vector3.Distance(path[i - 1], path[i]);

@@ -97,7 +97,7 @@ public class Unit : MonoBehaviour
 
     public void StartTransit(Vector3 destination)
     {
-        StartCoroutine(Transit(0.25f, this.transform.localPosition, destination));
+        StartCoroutine(Transit(Variables.GravityTime, this.transform.localPosition, destination));
     }
 
     private IEnumerator Transit(float duration, Vector3 from, Vector3 to)
