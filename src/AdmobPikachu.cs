@@ -65,7 +65,6 @@ public class AdmobPikachu : MonoBehaviour
 
     void HandleWin(Pi.PiEvent e)
     {
-        var level = e.Args as Level;
         ShowInterstitial();
     }
 

@@ -20,8 +20,7 @@ public class GameOverActivity : PopUpActivityBase
         }
         PikachuTool.ReportsScore(currentLevel.GameMode, highScore);
 		G.SetVar("HighScore",highScore.ToString());
-		string lastRound = currentLevel.LevelRound.ToString();
-		G.SetVar("LastRound",lastRound);
+		G.SetVar("LastRound", currentLevel.LevelRound.ToString());
 		G.SetVar("GrowScore", currentLevel.Score.ToString());
 		if (currentLevel.TimeRemain <= Mathf.Epsilon){
 			MessageDisplay.Instance.ShowMessage(Translate.LoseTimeOut, 0.6f, 1, 0.6f);
@@ -32,8 +31,7 @@ public class GameOverActivity : PopUpActivityBase
         HideButtons();
         StartCoroutine(FadeIn(1, 0.8f, true));
 		StartCoroutine(DelayLose());
-		Vector3 offset = 1000f*Vector3.left;
-		MainObject.transform.localPosition = offset;
+		MainObject.transform.localPosition = 1000f*Vector3.left;
     }
 
 	private IEnumerator DelayLose(){

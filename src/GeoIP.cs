@@ -39,7 +39,7 @@ public class GeoIP
 
     // Internal
 
-    System.Collections.IEnumerator StartCheck()
+    IEnumerator StartCheck()
     {
         _isDone = false;
         _country = string.Empty;

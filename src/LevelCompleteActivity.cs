@@ -42,8 +42,7 @@ public class LevelCompleteActivity : PopUpActivityBase
         }
         G.RaiseEvent("Win", null, currentLevel);
         yield return StartCoroutine(WaitAds(3f));
-        int finalGrowScore = _startScore + _plusScore;
-        G.SetVar("GrowScore", finalGrowScore.ToString());
+        G.SetVar("GrowScore", (_startScore + _plusScore).ToString());
     }
 
     public void HandleNextLevelClick()

@@ -90,10 +90,8 @@ public class MenuFragmentBase : PiMonoFragment {
             // stay hidden at first instead of flickering.
             if (easing < 0.2f) easing = 0f;
             foreach (var go in Buttons) {
-                Transform tr = go.transform;
                 Vector3 es = easing * Vector3.one;
                 go.transform.localScale = es;
-                tr.localScale = es;
             }
             t = Time.time - start;
             yield return null;

@@ -48,7 +48,7 @@ public class MessageDisplay : MonoBehaviour
         UIPanel.alpha = 0;
         // Show the label
         Label.enabled = true;
-        // Step 1-2: fade in
+        // Fade in
         float start = Time.time;
         float elapsed = 0;
         while (elapsed < fadeInTime)
@@ -57,11 +57,10 @@ public class MessageDisplay : MonoBehaviour
             elapsed = Time.time - start;
             yield return null;
         }
-        // Step 2-3
         UIPanel.alpha = 1;
         // Wait duration
         yield return new WaitForSeconds(duration);
-        // Step 3-4: fade out
+        // Fade out
         start = Time.time;
         elapsed = 0;
         while (elapsed < fadeOutTime)

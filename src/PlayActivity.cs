@@ -236,7 +236,7 @@ public class PlayActivity : Pi.PiActivity
 		_playing = false;
 		UnitTable.IgnoreTouch = true;
 
-		List<Unit> shuffleUnits = new List<Unit>();
+		List<Unit> shuffleUnits;
 		Vector3[] startPos, desPos;
 		UnitTable.Shuffle(out shuffleUnits, out startPos, out desPos);
 		_level.ShuffleRemain--;

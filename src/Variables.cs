@@ -24,13 +24,11 @@ public static class Variables
     {
         get
         {
-            var ni = PlayerPrefs.GetInt ("SaGaAva");
-            return ni > 0 ? true : false;
+            return PlayerPrefs.GetInt ("SaGaAva") > 0;
         }
         set
         {
-            var ni = value ? 1 : 0;
-            PlayerPrefs.SetInt ("SaGaAva", ni);
+            PlayerPrefs.SetInt ("SaGaAva", value ? 1 : 0);
         }
     }
 
