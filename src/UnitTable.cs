@@ -428,11 +428,6 @@ public class UnitTable
         Pi.G.RaiseEvent ("SamplesCreated", this, this.Samples);
     }
 
-    private static int CompareRandomly(Unit x, Unit y)
-    {
-        return Random.value < 0.5f ? -1 : 1;
-    }
-
     public KeyValuePair<Unit, Unit> GetHint()
     {
         var units = this.GetAllUnitAvailable ();
